@@ -219,7 +219,7 @@ namespace mbrowser
 			{
 				char s = text[j++];
 
-				if (mother.is_job_active() == false)
+				if (fs != null && mother.is_job_active() == false)
 					return items;
 
 				is_img = false;
