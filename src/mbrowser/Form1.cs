@@ -295,6 +295,8 @@ namespace mbrowser
 
 			this.Height = Screen.PrimaryScreen.Bounds.Height - Screen.PrimaryScreen.WorkingArea.Top;
 			this.Width = Screen.PrimaryScreen.WorkingArea.Size.Width;
+			this.StartPosition = FormStartPosition.Manual;
+			this.Location = new Point(0, Screen.PrimaryScreen.WorkingArea.Top);
 
 			this.ResumeLayout();
 
@@ -399,7 +401,7 @@ namespace mbrowser
 
 			this.cache_dir = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\mbrowser";
 			System.IO.Directory.CreateDirectory(this.cache_dir);
-			this.cache_dir_images = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\mbrowser\\images";
+			this.cache_dir_images = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "mbrowser", "images");
 			System.IO.Directory.CreateDirectory(this.cache_dir_images);
 
 			string[] files = System.IO.Directory.GetFiles(this.cache_dir_images);
@@ -914,7 +916,7 @@ namespace mbrowser
 				}
 			}
 
-			string cache_file = this.cache_dir_images + "\\" + GetHashString(nam);
+			string cache_file = Path.Combine(this.cache_dir_images, GetHashString(nam));
 
 			if (System.IO.File.Exists(cache_file) == true)
 			{
@@ -1128,7 +1130,7 @@ namespace mbrowser
 					{
 						if (todolist[hhh].typer == TYPE_IMG)
 						{
-							string cache_file = this.cache_dir_images + "\\" + GetHashString(todolist[hhh].url);
+							string cache_file = Path.Combine(this.cache_dir_images, GetHashString(todolist[hhh].url));
 							this.copy_nofile_picture_file(cache_file);
 
 							todolist[hhh].state = STATE_NOTUSED;
@@ -1336,7 +1338,7 @@ namespace mbrowser
 					if (todolist[hhh].typer == TYPE_HTML)
 						todolist[hhh].filename = this.cache_dir + "\\" + GetHashString(todolist[hhh].url);
 					else
-						todolist[hhh].filename = this.cache_dir_images + "\\" + GetHashString(todolist[hhh].url);
+						todolist[hhh].filename = Path.Combine(this.cache_dir_images, GetHashString(todolist[hhh].url));
 
 					if (todolist[hhh].typer == TYPE_IMG
 						&& response.ContentType != null

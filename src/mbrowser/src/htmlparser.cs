@@ -43,7 +43,7 @@ namespace mbrowser
 
 		public Point GetCharSize(Font myfont, Graphics CurGraphics, string t)
 		{
-			SizeF szf = CurGraphics.MeasureString(t, myfont);
+			SizeF szf = CurGraphics.MeasureString(t, myfont, int.MaxValue, new StringFormat(StringFormatFlags.MeasureTrailingSpaces));
 			Point p = new Point((int)szf.Width, (int)(1 + szf.Height));
 			return p;
 		}
