@@ -1600,6 +1600,22 @@ namespace mbrowser
 
 		protected override void OnKeyUp(System.Windows.Forms.KeyEventArgs e)
 		{
+			if (this.textBoxURL.Focused == false && e.KeyCode == System.Windows.Forms.Keys.Space)
+				e.Handled = true;
+		}
+
+		protected override bool ProcessDialogKey(System.Windows.Forms.Keys keyData)
+		{
+			if (this.textBoxURL.Focused == false)
+			{
+				System.Windows.Forms.KeyEventArgs e = new System.Windows.Forms.KeyEventArgs(keyData);
+				this.OnKeyDown(e);
+				if (keyData == System.Windows.Forms.Keys.Space)
+					this.OnKeyPress(new System.Windows.Forms.KeyPressEventArgs(' '));
+				if (e.Handled == true)
+					return true;
+			}
+			return base.ProcessDialogKey(keyData);
 		}
 
 		protected override void OnKeyDown(System.Windows.Forms.KeyEventArgs e)
@@ -2112,6 +2128,8 @@ namespace mbrowser
 										using (Pen pen = new Pen(Color.Black, 1.0f))
 										using (Pen pen2 = new Pen(Color.Blue, 1.0f))
 										{
+											if (this.selectedHyperlink == item.hyperlinkId)
+												this.input_item = item;
 											if (this.selectedHyperlink == item.hyperlinkId)
 												offScreenDC.DrawRectangle(pen2, this.nPosX + item.xpos, ((item.height / 3) + (item.ypos - (this.nPosY + item.height))), item.width / 2, ((item.height * 2) / 4));
 											else
