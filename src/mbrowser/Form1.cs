@@ -1882,6 +1882,7 @@ namespace mbrowser
 				}
 				if (do_hide_keyboard == true)
 					this.inputPanel1.Enabled = false;
+				this.rewrite();
 			}
 
 			base.OnMouseUp(ee);
@@ -1891,7 +1892,7 @@ namespace mbrowser
 
 		protected override void OnMouseMove(System.Windows.Forms.MouseEventArgs e)
 		{
-			if (this.param_allow_scroll == false)
+			if (this.param_allow_scroll == false || e.Button == System.Windows.Forms.MouseButtons.None)
 			{
 				base.OnMouseMove(e);
 				return;
