@@ -113,9 +113,11 @@ namespace mbrowser.Tests
 		private static Thread ui_thread = null;
 		private ManualResetEvent ended = new ManualResetEvent(false);
 
+		// With no settings given, the registry is kept as the last browser left it
 		public Browser(params string[] names_and_values)
 		{
-			settings(names_and_values);
+			if (names_and_values.Length > 0)
+				settings(names_and_values);
 			if (ui_thread == null)
 			{
 				ui_thread = new Thread(() => { foreach (Action work in ui_work.GetConsumingEnumerable()) work(); });
@@ -234,8 +236,11 @@ namespace mbrowser.Tests
 			get { return on_ui(() => control<TextBox>("textBoxURL").Text); }
 		}
 
+		// Types url in the URL box and presses Go, with "more" first if the toolbar has hidden
 		public void go(string url)
 		{
+			if (visible(knap("moreKnap")))
+				click(knap("moreKnap"));
 			on_ui(() =>
 			{
 				control<TextBox>("textBoxURL").Text = url;
@@ -263,17 +268,18 @@ namespace mbrowser.Tests
 			return on_ui(() => c.Visible);
 		}
 
-		// A tap on the page at x, y: down, a moment, up, as a finger does
+		// A tap on the page at x, y, held a moment as a finger does
 		public void tap(int x, int y)
 		{
-			call("OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
-			Thread.Sleep(200);
-			call("OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+			xdotool("mousemove " + x + " " + y + " mousedown 1 sleep 0.25 mouseup 1");
 		}
 
+		// A tap on an item of the page, once the toolbar (whose URL box covers the top) has hidden
 		public void tap(htmldims i)
 		{
-			tap(i.xpos + i.width / 2, i.ypos - i.height / 2);
+			Assert.True(wait(() => this.knap("moreKnap").Visible));
+			int top = (int)field("nPosY");
+			tap(i.xpos + i.width / 2, i.ypos - top - i.height / 2);
 		}
 
 		// A real click of the X display's pointer, on the middle of a control
@@ -281,6 +287,7 @@ namespace mbrowser.Tests
 		{
 			System.Drawing.Point p = on_ui(() => c.PointToScreen(new System.Drawing.Point(c.Width / 2, c.Height / 2)));
 			xdotool("mousemove " + p.X + " " + p.Y + " click 1");
+			Thread.Sleep(300); // the next click is not taken for a double click
 		}
 
 		// Real key presses on the X display, such as "key Down" or "type abc"

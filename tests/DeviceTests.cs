@@ -46,7 +46,6 @@ namespace mbrowser.Tests
 				InputPanel panel = (InputPanel)b.field("inputPanel1");
 				b.click(b.knap("keyboardKnap"));
 				Assert.True(panel.Enabled);
-				System.Threading.Thread.Sleep(1000);
 				b.click(b.knap("keyboardKnap"));
 				Assert.False(panel.Enabled);
 			}
