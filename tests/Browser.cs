@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -246,6 +247,21 @@ namespace mbrowser.Tests
 				control<TextBox>("textBoxURL").Text = url;
 				control<Button>("goknap").PerformClick();
 			});
+		}
+
+		// Opens the options dialog with the menu button, with "more" first if the toolbar has hidden
+		public void menu(Action<Form> in_dialog)
+		{
+			this.on_dialog = in_dialog;
+			if (visible(knap("moreKnap")))
+				click(knap("moreKnap"));
+			click(knap("menuKnap"));
+			Assert.True(wait(() => this.on_dialog == null && !new ArrayList(Application.OpenForms).ToArray().Any(f => f is optionForm)));
+		}
+
+		public static T in_form<T>(Form f, string name) where T : Control
+		{
+			return (T)f.Controls.Find(name, true)[0];
 		}
 
 		public object call(string method, params object[] args)
