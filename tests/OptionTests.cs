@@ -60,15 +60,16 @@ namespace mbrowser.Tests
 		{
 			using (PageServer server = new PageServer())
 			{
-				server.pages["/p.html"] = "<html><body>Demo page</body></html>";
+				for (int jj = 1; jj <= 3; jj++)
+					server.pages["/p" + jj + ".html"] = "<html><body>Demo page " + jj + ".</body></html>";
 				using (Browser b = new Browser("home", "", "company", "Depot", "lickey", "D123456"))
 				{
 					Assert.False(b.form.license_ok);
 					Assert.False(b.on_ui(() => b.form.check_license()));
 					for (int jj = 1; jj <= 3; jj++)
 					{
-						b.go(server.url + "/p.html?" + jj);
-						Assert.True(b.wait(() => b.url.EndsWith("?" + jj) && b.shows("Demo page")));
+						b.go(server.url + "/p" + jj + ".html");
+						Assert.True(b.wait(() => b.shows("Demo page " + jj + ".")));
 						Assert.Equal(jj == 3, b.messages.Exists(m => m.StartsWith("Unlicensed software.")));
 					}
 				}
