@@ -34,7 +34,7 @@ namespace mbrowser
 			if (mother.license_ok == true)
 				this.labelLicense.Text = "Licensed, type " + mother.lictype;
 			else
-				this.labelLicense.Text = "Unlicensed software. For demo purposes only.";
+				this.labelLicense.Text = "Unlicensed: for demo purposes only";
 
 			if (mother.network_online_ip == null)
 				this.labelNetwork.Text = "IP: no network";
