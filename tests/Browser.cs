@@ -165,11 +165,11 @@ namespace mbrowser.Tests
 						this.messages.Add((string)text.GetValue(f));
 					f.Close();
 				}
-				else if (f is optionForm && this.on_dialog != null)
+				else if (f is optionForm && f.Visible && this.on_dialog != null)
 				{
 					Action<Form> act = this.on_dialog;
 					this.on_dialog = null;
-					act(f);
+					f.BeginInvoke(act, f); // not inside this tick, which a message box's loop would not tick again
 				}
 			}
 		}
@@ -256,7 +256,7 @@ namespace mbrowser.Tests
 			if (visible(knap("moreKnap")))
 				click(knap("moreKnap"));
 			click(knap("menuKnap"));
-			Assert.True(wait(() => this.on_dialog == null && !new ArrayList(Application.OpenForms).ToArray().Any(f => f is optionForm)));
+			Assert.True(wait(() => this.on_dialog == null && !new ArrayList(Application.OpenForms).ToArray().Any(f => f is optionForm && ((Form)f).Visible)));
 		}
 
 		public static T in_form<T>(Form f, string name) where T : Control

@@ -43,6 +43,11 @@ namespace mbrowser.Tests
 					});
 					Assert.Equal(server.url + "/two.html", Browser.setting("home"));
 					Assert.Equal(server.url + "/two.html", b.form.param_start_page);
+
+					b.menu(f => Browser.in_form<Button>(f, "homeknap").PerformClick());
+					Assert.True(b.wait(() => b.shows("Page two")));
+					b.menu(f => Browser.in_form<Button>(f, "refreshknap").PerformClick());
+					Assert.True(b.wait(() => server.requests.FindAll(r => r.StartsWith("GET /two.html")).Count == 2 && b.shows("Page two")));
 				}
 				using (Browser b = new Browser())
 				{

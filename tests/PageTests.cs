@@ -55,6 +55,7 @@ namespace mbrowser.Tests
 					Assert.False(b.item("plain").font.Bold || b.item("plain").font.Italic);
 					Assert.Equal(Color.FromArgb(255, 0, 0), b.item("Red").color);
 					Assert.Equal(Color.FromArgb(0x10, 0x20, 0x30), b.form.color_bg);
+					Assert.Equal(b.form.color_bg, typeof(ImageButton).GetField("color_bg", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(b.knap("backKnap")));
 					Assert.True(b.item("Middle").xpos > 100 && b.item("Divided").xpos > 100);
 					Assert.True(b.shows("Entities &<\u00e5AB"));
 					Assert.True(b.item("Item two").ypos > b.item("Item one").ypos);
