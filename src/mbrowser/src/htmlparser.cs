@@ -25,6 +25,7 @@ namespace mbrowser
 		private const bool JANLOG2 = false;
 		private FontFamily my_fonttype = FontFamily.GenericSansSerif;
 		private FontFamily my_fonttype_mono = FontFamily.GenericMonospace; 
+		private static StringFormat measure_format = new StringFormat(StringFormatFlags.MeasureTrailingSpaces); // trailing spaces count, as on the handheld
 
 		public htmlparser(Form1 m)
 		{
@@ -43,7 +44,7 @@ namespace mbrowser
 
 		public Point GetCharSize(Font myfont, Graphics CurGraphics, string t)
 		{
-			SizeF szf = CurGraphics.MeasureString(t, myfont, int.MaxValue, new StringFormat(StringFormatFlags.MeasureTrailingSpaces));
+			SizeF szf = CurGraphics.MeasureString(t, myfont, int.MaxValue, measure_format);
 			Point p = new Point((int)szf.Width, (int)(1 + szf.Height));
 			return p;
 		}
