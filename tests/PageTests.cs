@@ -44,7 +44,7 @@ namespace mbrowser.Tests
 			{
 				server.pages["/styled.html"] = "<html><head><title>Secret title</title><style>p { }</style><script>var hidden = 1;</script></head>"
 					+ "<body bgcolor=\"#102030\"><!-- a quiet comment --><b>Bold</b> <strong>Strong</strong> <i>Slanted</i> <em>Stressed</em> "
-					+ "<font color=\"#ff0000\">Red</font> plain<br><center>Middle</center><div align=center>Divided</div><h1>Head</h1>"
+					+ "<font color=\"#ff0000\">Red</font> plain<br><center>Middle</center><div align=center>Divided</div><div style=\"text-align: center\">Styled</div><h1>Head</h1>"
 					+ "Entities &amp;&lt;&aring;&#65;&#x42;<ul><li>Item one</li><li>Item two</li></ul><table><tr><td>Row one</td></tr><tr><td>Row two</td></tr></table>"
 					+ "<p>Para</p><pre>pre one\npre two</pre></body></html>";
 				using (Browser b = new Browser("home", server.url + "/styled.html"))
@@ -56,7 +56,7 @@ namespace mbrowser.Tests
 					Assert.Equal(Color.FromArgb(255, 0, 0), b.item("Red").color);
 					Assert.Equal(Color.FromArgb(0x10, 0x20, 0x30), b.form.color_bg);
 					Assert.Equal(b.form.color_bg, typeof(ImageButton).GetField("color_bg", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(b.knap("backKnap")));
-					Assert.True(b.item("Middle").xpos > 100 && b.item("Divided").xpos > 100);
+					Assert.True(b.item("Middle").xpos > 100 && b.item("Divided").xpos > 100 && b.item("Styled").xpos > 100);
 					Assert.True(b.shows("Entities &<\u00e5AB"));
 					Assert.True(b.item("Item two").ypos > b.item("Item one").ypos);
 					Assert.True(b.shows("o Item one"));
@@ -100,13 +100,15 @@ namespace mbrowser.Tests
 				string data = Convert.ToBase64String(gif(10, 10, Color.Lime));
 				server.files["/blue.gif"] = gif(40, 40, Color.Blue);
 				server.types["/blue.gif"] = "image/gif";
+				server.files["/tall.gif"] = gif(10, 20, Color.Blue);
+				server.types["/tall.gif"] = "image/gif";
 				server.pages["/text.gif"] = "not a picture";
 				server.types["/text.gif"] = "text/plain";
 				server.pages["/pictures.html"] = "<html><body><img src=\"/blue.gif\" width=\"30\" height=\"20\"><img src=\"data:image/gif;base64," + data + "\">"
-					+ "<img src=\"/missing.gif\"><img src=\"/text.gif\"></body></html>";
+					+ "<img src=\"/missing.gif\"><img src=\"/text.gif\"><img src=\"/tall.gif\" height=\"40\"></body></html>";
 				using (Browser b = new Browser("home", server.url + "/pictures.html"))
 				{
-					Assert.True(b.wait(() => b.items.FindAll(i => i.isImage && i.image != null).Count == 4));
+					Assert.True(b.wait(() => b.items.FindAll(i => i.isImage && i.image != null).Count == 5));
 					System.Collections.Generic.List<htmldims> images = b.items.FindAll(i => i.isImage);
 					Assert.Equal(30, images[0].width);
 					Assert.Equal(20, images[0].height);
@@ -114,6 +116,7 @@ namespace mbrowser.Tests
 					Assert.True(near(Color.Lime, ((Bitmap)images[1].image).GetPixel(5, 5)));
 					Assert.True(near(Color.LightGray, ((Bitmap)images[2].image).GetPixel(1, 1)));
 					Assert.True(near(Color.LightGray, ((Bitmap)images[3].image).GetPixel(1, 1)));
+					Assert.Equal(20, images[4].width);
 					string cached = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "mbrowser", "images", Form1.GetHashString(server.url + "/blue.gif"));
 					Assert.Equal(server.files["/blue.gif"], File.ReadAllBytes(cached));
 				}
@@ -126,25 +129,25 @@ namespace mbrowser.Tests
 			using (PageServer server = new PageServer())
 			{
 				server.pages["/forms.html"] = "<html><body><form action=\"/send\" method=\"GET\">Query <input type=\"text\" name=\"q\" size=\"6\"> "
-					+ "<input type=\"checkbox\" name=\"c\" value=\"yes\"> <input type=\"submit\" value=\"ByGet\"></form>"
-					+ "<form action=\"/send\" method=\"POST\">Note <input type=\"text\" name=\"n\" size=\"6\"> <input type=\"submit\" value=\"ByPost\"></form></body></html>";
+					+ "<input type=\"checkbox\" name=\"c\" value=\"yes\"> <input type=\"submit\" value=\"Send by GET\"></form>"
+					+ "<form action=\"/send\" method=\"POST\">Note <input type=\"text\" name=\"n\" size=\"6\"> <input type=\"submit\" value=\"Send by POST\"></form></body></html>";
 				server.pages["/send"] = "<html><body>Sent</body></html>";
 				using (Browser b = new Browser("home", server.url + "/forms.html"))
 				{
-					Assert.True(b.wait(() => b.shows("ByGet")));
+					Assert.True(b.wait(() => b.shows("Send by GET")));
 					htmldims[] inputs = b.items.FindAll(i => i.is_input).ToArray();
 					b.tap(inputs[0]);
 					b.xdotool("type abc");
 					b.tap(inputs[1]);
-					b.tap(b.item("ByGet"));
+					b.tap(b.item("Send by GET"));
 					Assert.True(b.wait(() => b.shows("Sent")));
 					Assert.True(server.was_asked("GET /send?q=abc&c=yes "));
 
 					b.go(server.url + "/forms.html");
-					Assert.True(b.wait(() => b.shows("ByPost")));
+					Assert.True(b.wait(() => b.shows("Send by POST")));
 					b.tap(b.items.FindAll(i => i.is_input)[3]);
 					b.xdotool("type xyz");
-					b.tap(b.item("ByPost"));
+					b.tap(b.item("Send by POST"));
 					Assert.True(b.wait(() => b.shows("Sent")));
 					Assert.True(server.was_asked("POST /send n=xyz"));
 				}

@@ -17,6 +17,7 @@ namespace mbrowser.Tests
 			using (PageServer server = new PageServer())
 			{
 				server.pages["/long.html"] = LONG_TEXT;
+				server.pages["/word.html"] = "<html><body>Before<b> W" + new string('o', 200) + "rd</b><br>After the word</body></html>";
 				foreach (string wrap in new string[] { "1", "0" })
 				{
 					using (Browser b = new Browser("home", server.url + "/long.html", "wrap", wrap, "fontsize", "14"))
@@ -28,6 +29,11 @@ namespace mbrowser.Tests
 						{
 							Assert.True(lines > 1);
 							Assert.True(words.All(i => i.xpos + i.width <= b.form.screen_width));
+
+							// a run that starts with a space and holds a word wider than the screen
+							b.go(server.url + "/word.html");
+							Assert.True(b.wait(() => b.shows("After the word")));
+							Assert.True(b.items.FindAll(i => i.text.Contains(new string('o', 20))).Count > 1);
 						}
 						else
 							Assert.Equal(1, lines);

@@ -64,16 +64,16 @@ namespace mbrowser
 			if (j == -1) return "";
 
 			j += element.Length;
+			char separator = ' ';
 			if (j + 1 < tagend)
 			{
 				if (text[j] == '"' || text[j] == '\'')
-					j++;
+					separator = text[j++];
 			}
-			char separator = text[j];
 			String s = "";
 			while (j < tagend)
 			{
-				if (text[j] == ' ' || text[j] == '\'' || text[j] == '"') break;
+				if (text[j] == separator || (separator == ' ' && (text[j] == '\'' || text[j] == '"'))) break;
 				s += text[j];
 				j++;
 			}
@@ -771,6 +771,11 @@ namespace mbrowser
 								}
 
 							}
+							else
+							{
+								currentChar.Append('&'); // no entity: the text after '&' is read as it stands
+								specialend = j - 1;
+							}
 						}
 						lastWasSpace = false;
 						j = specialend + 1;
@@ -833,7 +838,7 @@ namespace mbrowser
 							{
 								if (currentItem.image.Size.Height > 0)
 								{
-									currentItem.width = img_width = (currentItem.image.Size.Width / currentItem.image.Size.Height) * img_height;
+									currentItem.width = img_width = (currentItem.image.Size.Width * img_height) / currentItem.image.Size.Height;
 									currentItem.height = img_height;
 								}
 							}
@@ -841,7 +846,7 @@ namespace mbrowser
 							{
 								if (currentItem.image.Size.Width > 0)
 								{
-									currentItem.height = img_height = (currentItem.image.Size.Height / currentItem.image.Size.Width) * img_width;
+									currentItem.height = img_height = (currentItem.image.Size.Height * img_width) / currentItem.image.Size.Width;
 									currentItem.width = img_width;
 								}
 							}
@@ -1043,7 +1048,7 @@ namespace mbrowser
 								else if (wrap_after_this_pos != startAtPos)
 								{
 									is_X_newline = true;
-									backupChar = s2;
+									backupChar = s2.TrimStart(new Char[] { ' ' });
 									currentChar.Length = 0;
 
 								}
