@@ -69,6 +69,25 @@ namespace mbrowser.Tests
 			}
 		}
 
+		// Answers one request, on a port of its own, with the start of a page, then drops the connection after ms
+		public static string cut_off(string start, int ms)
+		{
+			TcpListener cutter = new TcpListener(IPAddress.Loopback, 0);
+			cutter.Start();
+			new Thread(() =>
+			{
+				using (Socket s = cutter.AcceptSocket())
+				{
+					s.Receive(new byte[4096]);
+					s.Send(Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Type: text/html\r\nContent-Length: 5000\r\n\r\n" + start));
+					Thread.Sleep(ms);
+					s.LingerState = new LingerOption(true, 0); // a reset, not an orderly end
+				}
+				cutter.Stop();
+			}) { IsBackground = true }.Start();
+			return "http://127.0.0.1:" + ((IPEndPoint)cutter.LocalEndpoint).Port + "/cut.html";
+		}
+
 		public bool was_asked(string start)
 		{
 			lock (this.requests)

@@ -28,6 +28,15 @@ namespace mbrowser.Tests
 
 					b.go(server.url + "/missing.html");
 					Assert.True(b.said("Cannot load the Web page."));
+
+					// a URL that makes no request, and an answer cut off midway, fail as well, and Go works after them
+					b.go("127.0.0.1:99999/p.html");
+					Assert.True(b.wait(() => b.messages.FindAll(m => m == "Cannot load the Web page.").Count == 2));
+					b.go(PageServer.cut_off("<html><body>Cut page", 500));
+					Assert.True(b.wait(() => b.messages.FindAll(m => m == "Cannot load the Web page.").Count == 3));
+					Assert.False(b.shows("Cut page"));
+					b.go(server.url + "/p.html");
+					Assert.True(b.wait(() => b.shows("Typed page")));
 				}
 			}
 		}

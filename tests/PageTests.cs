@@ -137,19 +137,19 @@ namespace mbrowser.Tests
 					Assert.True(b.wait(() => b.shows("Send by GET")));
 					htmldims[] inputs = b.items.FindAll(i => i.is_input).ToArray();
 					b.tap(inputs[0]);
-					b.xdotool("type abc");
+					b.xdotool("type a&c");
 					b.tap(inputs[1]);
 					b.tap(b.item("Send by GET"));
 					Assert.True(b.wait(() => b.shows("Sent")));
-					Assert.True(server.was_asked("GET /send?q=abc&c=yes "));
+					Assert.True(server.was_asked("GET /send?q=a%26c&c=yes "));
 
 					b.go(server.url + "/forms.html");
 					Assert.True(b.wait(() => b.shows("Send by POST")));
 					b.tap(b.items.FindAll(i => i.is_input)[3]);
-					b.xdotool("type xyz");
+					b.xdotool("type \"x y=z\"");
 					b.tap(b.item("Send by POST"));
 					Assert.True(b.wait(() => b.shows("Sent")));
-					Assert.True(server.was_asked("POST /send n=xyz"));
+					Assert.True(server.was_asked("POST /send n=x%20y%3Dz"));
 				}
 			}
 		}
@@ -236,6 +236,15 @@ namespace mbrowser.Tests
 					Assert.True(b.said("Download has been aborted"));
 					Thread.Sleep(3500);
 					Assert.False(b.shows("Slow page"));
+
+					// while the page's body comes: what came is not shown, and no failure follows
+					b.go(PageServer.cut_off("<html><body>Cut page", 3000));
+					Thread.Sleep(1000);
+					b.tap(200, 300);
+					Assert.True(b.wait(() => b.messages.Count == 2));
+					Thread.Sleep(3500);
+					Assert.Equal(new[] { "Download has been aborted", "Download has been aborted" }, b.messages.ToArray());
+					Assert.False(b.shows("Cut page"));
 				}
 			}
 		}

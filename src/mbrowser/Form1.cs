@@ -701,7 +701,11 @@ namespace mbrowser
 					if (this.todolist[ll].webRequest != null)
 						this.todolist[ll].webRequest.Abort();
 				}
-				this.todolist[ll].state = STATE_NOTUSED;
+				lock (this.todolist)
+				{
+					this.todolist[ll].state = STATE_NOTUSED;
+					this.todolist[ll].webRequest = null;
+				}
 				ll++;
 			}
 		}
@@ -1295,10 +1299,12 @@ namespace mbrowser
 					readStream.Close();
 				}
 				todolist[index].webRequest.BeginGetResponse(
-					new AsyncCallback(FinishWebRequest), index);
+					new AsyncCallback(FinishWebRequest), new object[] { index, todolist[index].webRequest });
 			}
 			catch (Exception e) 
-			{}
+			{
+				todolist[index].state = STATE_FAILED;
+			}
 		}
 
 		private void FinishWebRequest(IAsyncResult result)
@@ -1306,14 +1312,16 @@ namespace mbrowser
 			System.Net.HttpWebResponse response = null;
 			bool is_binary = false;
 
-			int hhh = (int)result.AsyncState;
+			object[] job = (object[])result.AsyncState;
+			int hhh = (int)job[0];
+			System.Net.HttpWebRequest request = (System.Net.HttpWebRequest)job[1];
 
-			if (todolist[hhh].webRequest == null)
+			if (todolist[hhh].webRequest != request)
 				return;
 
 			try
 			{
-				response = (System.Net.HttpWebResponse)todolist[hhh].webRequest.EndGetResponse(result);
+				response = (System.Net.HttpWebResponse)request.EndGetResponse(result);
 
 				if (response.StatusCode == System.Net.HttpStatusCode.OK)
 				{
@@ -1360,7 +1368,9 @@ namespace mbrowser
 								}
 							}
 							catch (Exception e)
-							{}
+							{
+								this.end_job(hhh, request, STATE_FAILED);
+							}
 							is_binary = true;
 						}
 						else
@@ -1373,28 +1383,43 @@ namespace mbrowser
 								}
 							}
 							catch (Exception e)
-							{}
+							{
+								this.end_job(hhh, request, STATE_FAILED);
+							}
 						}
 					}
 					if (is_binary == true)
 					{
-						todolist[hhh].state = STATE_CAB_READY;
+						this.end_job(hhh, request, STATE_CAB_READY);
 					}
 					else
-						todolist[hhh].state = STATE_DONE;
+						this.end_job(hhh, request, STATE_DONE);
 				}
 
 				response.Close();
-				todolist[hhh].webRequest = null;
+				this.end_job(hhh, request, STATE_FAILED); // an answer other than OK
 			}
 			catch (System.Net.WebException e)
 			{
 				if (e.Status == System.Net.WebExceptionStatus.RequestCanceled)
 					return;
-				todolist[hhh].state = STATE_FAILED;
+				this.end_job(hhh, request, STATE_FAILED);
 			}
 			catch (System.Exception e)
 			{
+				this.end_job(hhh, request, STATE_FAILED);
+			}
+		}
+
+		// Job hhh ends in the state given, unless it has been killed or handed a new request meanwhile
+		private void end_job(int hhh, System.Net.HttpWebRequest request, int state)
+		{
+			lock (this.todolist)
+			{
+				if (todolist[hhh].webRequest != request)
+					return;
+				todolist[hhh].webRequest = null;
+				todolist[hhh].state = state;
 			}
 		}
 
@@ -1775,7 +1800,7 @@ namespace mbrowser
 				{
 					if (is_first_element == false)
 						result += "&";
-					result += item2.form_input_element_name.Trim() + "=" + item2.text.Trim();
+					result += item2.form_input_element_name.Trim() + "=" + System.Uri.EscapeDataString(item2.text.Trim());
 
 					is_first_element = false;
 				}
@@ -1784,7 +1809,7 @@ namespace mbrowser
 				{
 					if (is_first_element == false)
 						result += "&";
-					result += item2.form_input_element_name.Trim() + "=" + item2.text.Trim();
+					result += item2.form_input_element_name.Trim() + "=" + System.Uri.EscapeDataString(item2.text.Trim());
 
 					is_first_element = false;
 				}
