@@ -245,6 +245,8 @@ namespace mbrowser
 						{
 							do_a_char_input(scanData.Text[jj]);
 						}
+						this.barcode_time = 0;
+						this.barcode_antal_bytes_received = 0;
                         if (param_auto_tab == true)
                         {
                             nextHyperlink();
@@ -300,11 +302,13 @@ namespace mbrowser
 
 			this.ResumeLayout();
 
-			this.CreateGraphics();
+			this.CreateGraphics().Dispose();
 
 			this.screen_height = this.ClientRectangle.Height;
 			this.screen_width = this.ClientRectangle.Width;
 
+            if (clientDC != null)
+                clientDC.Dispose();
             clientDC = this.CreateGraphics();
         }
 
@@ -931,6 +935,8 @@ namespace mbrowser
 					if (img != null && this.param_limit_images == true)
 					{
 						img = this.ResizeImage(img, this.screen_width, this.screen_height);
+						if (img != bbb)
+							bbb.Dispose();
 					}
 					return img;
 				}
@@ -1983,6 +1989,7 @@ namespace mbrowser
 			SolidBrush solidBrushBG = new SolidBrush(this.color_bg);
 
 			offScreenDC.FillRectangle(solidBrushBG, this.ClientRectangle);
+			solidBrushBG.Dispose();
 
 			if (this.htmllist != null)
 			{
@@ -2035,6 +2042,7 @@ namespace mbrowser
 									rect1 = new Rectangle(this.nPosX + item.xpos, item.ypos - (this.nPosY + item.height), item.width, item.height);
 									offScreenDC.DrawImage(item.image, rect1, 0, 0,
 										item.image.Width, item.image.Height, GraphicsUnit.Pixel, wrapMode);
+									wrapMode.Dispose();
 								}
 							}
 							else
