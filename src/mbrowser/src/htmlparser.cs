@@ -49,7 +49,7 @@ namespace mbrowser
 			return p;
 		}
 
-		private bool getTagLabel(String element, String text, int index, int tagend)
+		private bool tag_contains(String element, String text, int index, int tagend)
 		{
 			if (index >= tagend) return false;
 			int j = text.IndexOf(element, index, tagend - index, StringComparison.CurrentCultureIgnoreCase);
@@ -173,7 +173,7 @@ namespace mbrowser
 			int xpos = xstart;
 			int ystart = 0;
 			htmldims currentItem;
-			int input_type = 1;
+			int input_type = htmldims.FORM_INPUT_TYPE.INPUT_TYPE_TEXT;
 			int input_size = 1;
 			String input_name = "";
 			String input_value = "";
@@ -188,7 +188,7 @@ namespace mbrowser
 			int img_height = 0;
 			bool is_img = false;
 
-			bool is_underline = false;
+			bool is_bold = false;
 			bool is_italic = false;
 			bool is_center = false;
 			bool is_center_end = false;
@@ -198,7 +198,7 @@ namespace mbrowser
 			bool is_X_newline = false;
 			bool is_li = false;
 			bool is_newline_before_P = false;
-			bool is_title = false;
+			bool is_content_skipped = false;
 			bool is_align_center = false;
 
 			FontStyle lastFontStyle = FontStyle.Regular;
@@ -214,7 +214,7 @@ namespace mbrowser
 
 			int j = 0;
 			bool lastWasSpace = false;
-			StringBuilder currentChar = new StringBuilder();
+			StringBuilder currentText = new StringBuilder();
 
 			while (j < text.Length)
 			{
@@ -269,7 +269,7 @@ namespace mbrowser
 								if (titleEnd != -1)
 								{
 									j = titleEnd;
-									is_title = true;
+									is_content_skipped = true;
 								}
 								break;
 							case myhtmltags.HTML_STYLE://<STYLE>
@@ -277,7 +277,7 @@ namespace mbrowser
 								if (styleEnd != -1)
 								{
 									j = styleEnd;
-									is_title = true;
+									is_content_skipped = true;
 								}
 								break;
 							case myhtmltags.HTML_SCRIPT:
@@ -285,7 +285,7 @@ namespace mbrowser
 								if (scriptEnd != -1)
 								{
 									j = scriptEnd;
-									is_title = true;
+									is_content_skipped = true;
 								}
 								break;
 							case myhtmltags.HTML_FORM://<FORM>
@@ -324,27 +324,22 @@ namespace mbrowser
 								{
 									if (type.Equals("submit", StringComparison.CurrentCultureIgnoreCase))
 									{
-										input_type = 2;
+										input_type = htmldims.FORM_INPUT_TYPE.INPUT_TYPE_BUTTON;
 									}
 								}
 								if (type != null)
 								{
 									if (type.Equals("text", StringComparison.CurrentCultureIgnoreCase))
 									{
-										input_type = 1;
+										input_type = htmldims.FORM_INPUT_TYPE.INPUT_TYPE_TEXT;
 									}
 								}
 								if (type != null)
 								{
 									if (type.Equals("checkbox", StringComparison.CurrentCultureIgnoreCase))
 									{
-										input_type = 3;
-										String checnum = get_html_attibute("checked=", text, j, tagend);
-										bool is_this_checked_always_true = getTagLabel("checked", text, j, tagend);
-										if (is_this_checked_always_true == true)
-											is_checked = true;
-										else
-											is_checked = false;
+										input_type = htmldims.FORM_INPUT_TYPE.INPUT_TYPE_CHECKBOX;
+										is_checked = tag_contains("checked", text, j, tagend);
 									}
 								}
 								input_value = get_html_attibute("VALUE=", text, j, tagend);
@@ -455,7 +450,7 @@ namespace mbrowser
 								if (commentEnd != -1)
 								{
 									j = commentEnd;
-									is_title = true;
+									is_content_skipped = true;
 								}
 								break;
 							case myhtmltags.HTML_H1://<h1>
@@ -464,11 +459,11 @@ namespace mbrowser
 								is_X_newline = true;
 								if (tagEndMark == true)
 								{
-									is_underline = false;
+									is_bold = false;
 								}
 								else
 								{
-									is_underline = true;
+									is_bold = true;
 								}
 								break;
 							case myhtmltags.HTML_OPTION://<option>
@@ -505,11 +500,11 @@ namespace mbrowser
 							case myhtmltags.HTML_STRONG://<strong>
 								if (tagEndMark == true)
 								{
-									is_underline = false;
+									is_bold = false;
 								}
 								else
 								{
-									is_underline = true;
+									is_bold = true;
 								}
 								break;
 							case myhtmltags.HTML_A://<A HREF=...> link </A>
@@ -670,17 +665,17 @@ namespace mbrowser
 										{
 											if (img_width != 0 && img_height != 0)
 											{
-												double quotient = (double)img_width / (double)img_height;
+												double quotient = (double)img_width / img_height;
 												if (img_width > maksBreddde)
 												{
 													img_width = maksBreddde;
-													img_height = (int)((double)img_width / quotient);
+													img_height = (int)(img_width / quotient);
 												}
 												if (img_height > maksHoejde)
 												{
-													quotient = (double)img_width / (double)img_height;
+													quotient = (double)img_width / img_height;
 													img_height = maksHoejde;
-													img_width = (int)((double)img_height * quotient);
+													img_width = (int)(img_height * quotient);
 												}
 											}
 										}
@@ -711,9 +706,9 @@ namespace mbrowser
 								break;
 						}
 
-						if (is_underline == true && is_italic == true)
+						if (is_bold == true && is_italic == true)
 							currentFontstyle = FontStyle.Bold | FontStyle.Italic;
-						else if (is_underline == true)
+						else if (is_bold == true)
 							currentFontstyle = FontStyle.Bold;
 						else if (is_italic == true)
 							currentFontstyle = FontStyle.Italic;
@@ -725,12 +720,12 @@ namespace mbrowser
 							currentFont = new Font(my_fonttype, mother.param_fontsize, currentFontstyle);
 							lastFontStyle = currentFontstyle;
 						}
-						if (!is_title)
+						if (!is_content_skipped)
 						{
 							j = tagend + 1;
 						}
                         
-						is_title = false;
+						is_content_skipped = false;
 					}
 				}
 				else if (s == '&')
@@ -742,7 +737,7 @@ namespace mbrowser
 						char c = HtmlEntities.Lookup(s2);
 						if (c != 0)
 						{
-							currentChar.Append(c);
+							currentText.Append(c);
 						}
 						else
 						{
@@ -751,7 +746,7 @@ namespace mbrowser
 								try
 								{
 									char x = (char)Convert.ToInt32(s2.Substring(2), 16);
-									currentChar.Append(x);
+									currentText.Append(x);
 								}
 								catch (Exception)
 								{
@@ -763,7 +758,7 @@ namespace mbrowser
 								try
 								{
 									char x = (char)Convert.ToInt32(s2.Substring(1), 10);
-									currentChar.Append(x);
+									currentText.Append(x);
 								}
 								catch (Exception)
 								{
@@ -773,7 +768,7 @@ namespace mbrowser
 							}
 							else
 							{
-								currentChar.Append('&'); // no entity: the text after '&' is read as it stands
+								currentText.Append('&'); // no entity: the text after '&' is read as it stands
 								specialend = j - 1;
 							}
 						}
@@ -782,7 +777,7 @@ namespace mbrowser
 					}
 					else
 					{
-						currentChar.Append("&");
+						currentText.Append("&");
 						lastWasSpace = false;
 					}
 				}
@@ -792,7 +787,7 @@ namespace mbrowser
 					{
 						if (!lastWasSpace)
 						{
-							currentChar.Append(' ');
+							currentText.Append(' ');
 							lastWasSpace = true;
 						}
 					}
@@ -802,15 +797,15 @@ namespace mbrowser
 					}
 					else
 					{
-						currentChar.Append(s);
+						currentText.Append(s);
 						lastWasSpace = false;
 					}
 				}
 
 				if (is_img == true)
 				{
-					currentItem.text = currentChar.ToString();
-					currentChar.Length = 0;
+					currentItem.text = currentText.ToString();
+					currentText.Length = 0;
 					currentItem.width = get_string_width(currentFont, currentItem.text);
 					xpos += currentItem.width;
 					currentItem = new htmldims(xpos, ypos, 0, fontheight, currentFont, currentLine);
@@ -927,15 +922,15 @@ namespace mbrowser
 					{
 						if (input_type != 0)
 						{
-							currentItem.text = currentChar.ToString();
-							currentChar.Length = 0;
+							currentItem.text = currentText.ToString();
+							currentText.Length = 0;
 							currentItem.width = get_string_width(currentFont, currentItem.text);
 							xpos += currentItem.width;
 							currentItem = new htmldims(xpos, ypos, 0, fontheight, currentFont, currentLine);
 							currentItem.color = currentColor;
 							currentItem.is_input = true;
 							currentItem.form_id = form_id;
-							if (input_type == 1)
+							if (input_type == htmldims.FORM_INPUT_TYPE.INPUT_TYPE_TEXT)
 							{
 								currentItem.font = currentFont_mono;
 								currentItem.char_width = get_string_width(currentItem.font, "X");
@@ -949,13 +944,13 @@ namespace mbrowser
 								}
 								currentItem.hyperlinkId = mother.hyperlinkId;
 							}
-							if (input_type == 2)
+							if (input_type == htmldims.FORM_INPUT_TYPE.INPUT_TYPE_BUTTON)
 							{
 								currentItem.width = get_string_width(currentItem.font, "  " + input_value);
 								currentItem.text = " " + input_value + " ";
 								currentItem.hyperlinkId = mother.hyperlinkId;
 							}
-							if (input_type == 3)
+							if (input_type == htmldims.FORM_INPUT_TYPE.INPUT_TYPE_CHECKBOX)
 							{
 								currentItem.width = get_string_width(currentItem.font, "[X] ");
 								currentItem.text = input_value;
@@ -980,9 +975,9 @@ namespace mbrowser
 						wrap_this_text = false;
 						if (is_X_newline == true || is_newline_before_P == true)
 						{
-							if (currentItem.is_input == false && currentChar.Length > 0)
+							if (currentItem.is_input == false && currentText.Length > 0)
 							{
-								currentItem.width = get_string_width(currentItem.font, currentChar.ToString());
+								currentItem.width = get_string_width(currentItem.font, currentText.ToString());
 							}
 							wrap_this_text = (xpos + currentItem.width) > screen_xpos;
 						}
@@ -993,12 +988,12 @@ namespace mbrowser
 						if (wrap_this_text == true ||
 								is_X_newline == true || is_newline_before_P == true)
 						{
-							String backupChar = null;
-							if (wrap_this_text == true && currentChar.Length > 0 && !currentItem.is_input)
+							String backupText = null;
+							if (wrap_this_text == true && currentText.Length > 0 && !currentItem.is_input)
 							{
 								lastWasSpace = true;
-								String s2 = currentChar.ToString();
-								double charWidth = (double)currentItem.width / (double)s2.Length; 
+								String s2 = currentText.ToString();
+								double charWidth = (double)currentItem.width / s2.Length; 
 								charWidth += 1;
 								int startAtPos = 10;
 								if (charWidth != 0)
@@ -1041,31 +1036,31 @@ namespace mbrowser
 								}
 								if (wrap_after_this_pos > 0 && wrap_after_this_pos + 1 < s2.Length)
 								{
-									backupChar = s2.Substring(wrap_after_this_pos + 1);
-									backupChar = backupChar.TrimStart(new Char[] { ' ' });
-									currentChar.Remove(wrap_after_this_pos, currentChar.Length - wrap_after_this_pos);
+									backupText = s2.Substring(wrap_after_this_pos + 1);
+									backupText = backupText.TrimStart(new Char[] { ' ' });
+									currentText.Remove(wrap_after_this_pos, currentText.Length - wrap_after_this_pos);
 								}
 								else if (wrap_after_this_pos != startAtPos)
 								{
 									is_X_newline = true;
-									backupChar = s2.TrimStart(new Char[] { ' ' });
-									currentChar.Length = 0;
+									backupText = s2.TrimStart(new Char[] { ' ' });
+									currentText.Length = 0;
 
 								}
 								currentItem.width = 0;
 							}
 							else
 							{
-								backupChar = null;
+								backupText = null;
 							}
 
 							if (is_li == true)
 							{
-								currentItem.text = "o " + currentChar.ToString();
+								currentItem.text = "o " + currentText.ToString();
 							}
 							else if (currentItem.is_input == false)
 							{
-								currentItem.text = currentChar.ToString();
+								currentItem.text = currentText.ToString();
 							}
 
 							is_li = false;
@@ -1107,15 +1102,15 @@ namespace mbrowser
 
 							if (wrap_this_text == true)
 							{
-								htmldims s2 = currentItem;
+								htmldims wrapped_item = currentItem;
 								currentItem = new htmldims(xpos, ypos, 0, fontheight, currentFont, currentLine);
-								currentItem.color = s2.color;
-								currentItem.isLink = s2.isLink;
-								currentItem.hyperlinkId = s2.hyperlinkId;
+								currentItem.color = wrapped_item.color;
+								currentItem.isLink = wrapped_item.isLink;
+								currentItem.hyperlinkId = wrapped_item.hyperlinkId;
 								currentItem.isImage = false;
 								if (is_hyperlink == true)
 								{
-									currentItem.link = s2.link;
+									currentItem.link = wrapped_item.link;
 								}
 							}
 							else
@@ -1135,10 +1130,10 @@ namespace mbrowser
 							{
 								lastWasSpace = true;
 							}
-							currentChar.Length = 0;
-							if (backupChar != null && backupChar.Length > 0)
+							currentText.Length = 0;
+							if (backupText != null && backupText.Length > 0)
 							{
-								currentChar.Append(backupChar);
+								currentText.Append(backupText);
 								lastWasSpace = false;
 							}
 						}
@@ -1150,7 +1145,7 @@ namespace mbrowser
 			}
 			if (currentItem.isImage == false)
 			{
-				currentItem.text = currentChar.ToString();
+				currentItem.text = currentText.ToString();
 				currentItem.width = get_string_width(currentItem.font, currentItem.text);
 			}
 			juster_y_position(currentItem);
