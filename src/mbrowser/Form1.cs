@@ -112,7 +112,7 @@ namespace mbrowser
 		private String baseurl = "";
 		private String serverurl = "";
 
-		private jobs[] todolist = new jobs[500];
+		private jobs[] todolist = new jobs[REAL_MAX_JOBS];
 		private int HTML_JOB = 0;
 
 		public Color color_bg = Color.White;
@@ -559,7 +559,7 @@ namespace mbrowser
 				return;
 			}
 			this.backKnap.Visible = true;
-			if (this.todolist[0].state == STATE_DISPLAY_IT)
+			if (this.todolist[HTML_JOB].state == STATE_DISPLAY_IT)
 				this.zoomKnap.Visible = true;
 			else
 				this.zoomKnap.Visible = false;
@@ -680,11 +680,11 @@ namespace mbrowser
 
 		private void trackBar1_Scroll(Object sender, System.EventArgs e)
 		{
-			if (this.todolist[0].state == STATE_DISPLAY_IT)
+			if (this.todolist[HTML_JOB].state == STATE_DISPLAY_IT)
 			{
 				this.knap_all_flag_countdown = 30;
 				this.param_fontsize = this.trackBar1.Value;
-				this.todolist[0].state = STATE_DONE;
+				this.todolist[HTML_JOB].state = STATE_DONE;
 			}
 		}
 
@@ -740,7 +740,7 @@ namespace mbrowser
 
 			this.show_demo_dialog();
 
-			if (this.todolist[0].state == STATE_DISPLAY_IT || this.todolist[0].state == STATE_NOTUSED)
+			if (this.todolist[HTML_JOB].state == STATE_DISPLAY_IT || this.todolist[HTML_JOB].state == STATE_NOTUSED)
 			{
 				this.kill_all_jobs();
 				this.abort_flag = false;
@@ -750,10 +750,10 @@ namespace mbrowser
 
 				this.max_jobs_in_array = 1;
 
-				this.todolist[0].url = this.textBoxURL.Text;
-				this.todolist[0].post_data = null;
-				this.todolist[0].typer = TYPE_HTML;
-				this.todolist[0].state = STATE_LOAD;
+				this.todolist[HTML_JOB].url = this.textBoxURL.Text;
+				this.todolist[HTML_JOB].post_data = null;
+				this.todolist[HTML_JOB].typer = TYPE_HTML;
+				this.todolist[HTML_JOB].state = STATE_LOAD;
 			}
 		}
 
@@ -763,14 +763,14 @@ namespace mbrowser
 			this.kill_all_jobs();
 			System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 			if (this.htmllist != null && this.htmllist.Count > 1)
-				this.todolist[0].state = STATE_DISPLAY_IT; // whatever is in htmllist is shown
+				this.todolist[HTML_JOB].state = STATE_DISPLAY_IT; // whatever is in htmllist is shown
 			this.rewrite();
 			MessageBox.Show("Download has been aborted");
 		}
 
 		public bool is_job_active()
 		{
-			if (this.todolist[0].state == STATE_NOTUSED)
+			if (this.todolist[HTML_JOB].state == STATE_NOTUSED)
 				return false;
 			return true;
 		}
@@ -800,10 +800,10 @@ namespace mbrowser
 			this.max_jobs_in_array = 1;
 			textBoxURL.Text = t;
 			this.abort_flag = false;
-			this.todolist[0].post_data = null;
-			this.todolist[0].url = textBoxURL.Text;
-			this.todolist[0].typer = TYPE_HTML;
-			this.todolist[0].state = STATE_LOAD;
+			this.todolist[HTML_JOB].post_data = null;
+			this.todolist[HTML_JOB].url = textBoxURL.Text;
+			this.todolist[HTML_JOB].typer = TYPE_HTML;
+			this.todolist[HTML_JOB].state = STATE_LOAD;
 		}
 
 		private void form_get_was_clicked(String t, string dat)
@@ -824,10 +824,10 @@ namespace mbrowser
 			this.max_jobs_in_array = 1;
 			this.abort_flag = false;
 			textBoxURL.Text = t + "?" + dat;
-			this.todolist[0].url = textBoxURL.Text;
-			this.todolist[0].post_data = null;
-			this.todolist[0].typer = TYPE_HTML;
-			this.todolist[0].state = STATE_LOAD;
+			this.todolist[HTML_JOB].url = textBoxURL.Text;
+			this.todolist[HTML_JOB].post_data = null;
+			this.todolist[HTML_JOB].typer = TYPE_HTML;
+			this.todolist[HTML_JOB].state = STATE_LOAD;
 		}
 
 		private void form_post_was_clicked(String t, string dat)
@@ -845,10 +845,10 @@ namespace mbrowser
 			}
 			this.max_jobs_in_array = 1;
 			this.abort_flag = false;
-			this.todolist[0].url = t;
-			this.todolist[0].post_data = dat;
-			this.todolist[0].typer = TYPE_HTML;
-			this.todolist[0].state = STATE_LOAD;
+			this.todolist[HTML_JOB].url = t;
+			this.todolist[HTML_JOB].post_data = dat;
+			this.todolist[HTML_JOB].typer = TYPE_HTML;
+			this.todolist[HTML_JOB].state = STATE_LOAD;
 		}
 
 		private void add_job(String u, int jobtype)
@@ -1099,7 +1099,6 @@ namespace mbrowser
 			}
 
 			int hhh = 0;
-			hhh = 0;
 			while (hhh <= this.max_jobs_in_array)
 			{
 				if (this.todolist[hhh].state == STATE_LOAD)
@@ -1153,7 +1152,7 @@ namespace mbrowser
 								lmlm++;
 							}
 							if (nn == 0)
-								this.todolist[0].state = STATE_DONE;
+								this.todolist[HTML_JOB].state = STATE_DONE;
 						}
 					}
 				}
@@ -1231,7 +1230,7 @@ namespace mbrowser
 						}
 						if (nn == 0)
 						{
-							this.todolist[0].state = STATE_DONE;
+							this.todolist[HTML_JOB].state = STATE_DONE;
 						}
 					}
 				}
@@ -1659,7 +1658,7 @@ namespace mbrowser
 					e.Handled = true;
 					return;
 				}
-                if (e.KeyCode == Keys.Return || e.KeyCode == System.Windows.Forms.Keys.Return)
+                if (e.KeyCode == System.Windows.Forms.Keys.Return)
                 {
 					e.Handled = true;
 					// Find button in this form
@@ -1993,7 +1992,7 @@ namespace mbrowser
 
 			if (this.htmllist != null)
 			{
-				if (this.todolist[0].state == STATE_DISPLAY_IT || this.textBoxURL.Text.Length == 0)
+				if (this.todolist[HTML_JOB].state == STATE_DISPLAY_IT || this.textBoxURL.Text.Length == 0)
 				{
 					for (int jj = 0; jj < this.htmllist.Count; jj++)
 					{
