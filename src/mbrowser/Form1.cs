@@ -425,10 +425,7 @@ namespace mbrowser
 				string[] files = System.IO.Directory.GetFiles(this.cache_dir_images);
 				foreach (string fullfilename in files)
 				{
-					System.IO.FileInfo file1 = new System.IO.FileInfo(fullfilename);
-					long f1size = file1.Length;
-
-					total += f1size;
+					total += new System.IO.FileInfo(fullfilename).Length;
 				}
 			}
 
@@ -880,8 +877,7 @@ namespace mbrowser
 				// Write bytes to memory stream
 				stream.Write(imageBytes, 0, imageBytes.Length);
 				// read memory stream to System.Drawing.image
-				System.Drawing.Image x = new System.Drawing.Bitmap(stream);
-				return x;
+				return new System.Drawing.Bitmap(stream);
 			}
 			catch (Exception e1)
 			{
@@ -898,16 +894,14 @@ namespace mbrowser
 			if (nam.StartsWith("data:", System.StringComparison.CurrentCultureIgnoreCase) == true)
 			{
 				// data:image/png;base64,iVBORw0KGgoAAAAN
-			    int pp3 = nam.IndexOf("base64,", System.StringComparison.CurrentCultureIgnoreCase);
-				if (pp3 == -1)
+			    int base64_start = nam.IndexOf("base64,", System.StringComparison.CurrentCultureIgnoreCase);
+				if (base64_start == -1)
 					return this.get_nofile_picture_image();
 
-				string xxx2 = nam.Substring(pp3+7);
-
-                System.Drawing.Image imggg = Base64ToImage(xxx2);
-				if (imggg == null)
+                System.Drawing.Image data_image = Base64ToImage(nam.Substring(base64_start + 7));
+				if (data_image == null)
 					return this.get_nofile_picture_image();
-				return imggg;
+				return data_image;
 			}
 
 
@@ -931,7 +925,7 @@ namespace mbrowser
 				try
 				{	// Have it in cache	
 					System.Drawing.Bitmap bbb = new System.Drawing.Bitmap(cache_file);
-					System.Drawing.Image img = (System.Drawing.Image)bbb;
+					System.Drawing.Image img = bbb;
 					if (img != null && this.param_limit_images == true)
 					{
 						img = this.ResizeImage(img, this.screen_width, this.screen_height);
@@ -946,7 +940,7 @@ namespace mbrowser
 					try
 					{
 						System.Drawing.Bitmap bbb = new System.Drawing.Bitmap(cache_file);
-						System.Drawing.Image img = (System.Drawing.Image)bbb;
+						System.Drawing.Image img = bbb;
 						return img;
 					}
 					catch (Exception e2)
@@ -1330,24 +1324,23 @@ namespace mbrowser
 
 				if (response.StatusCode == System.Net.HttpStatusCode.OK)
 				{
-					System.Uri ss = response.ResponseUri;
 					if (todolist[hhh].typer == TYPE_HTML)
 					{
-						string ss2 = ss.AbsoluteUri;
-						int uu = ss2.LastIndexOf('/');
-						if (uu != -1)
-							this.baseurl = ss2.Substring(0, uu);
+						string page_url = response.ResponseUri.AbsoluteUri;
+						int last_slash = page_url.LastIndexOf('/');
+						if (last_slash != -1)
+							this.baseurl = page_url.Substring(0, last_slash);
 						else
-							this.baseurl = ss2;
+							this.baseurl = page_url;
 
-						if (ss2 != null && ss2.Length > 10)
+						if (page_url != null && page_url.Length > 10)
 						{
-							int uu2 = ss2.IndexOf('/', 9);
-							this.serverurl = ss2.Substring(0, uu2);
+							int host_end = page_url.IndexOf('/', 9);
+							this.serverurl = page_url.Substring(0, host_end);
 						}
 
 					}
-					System.IO.Stream sss = response.GetResponseStream();
+					System.IO.Stream response_stream = response.GetResponseStream();
 					if (todolist[hhh].typer == TYPE_HTML)
 						todolist[hhh].filename = this.cache_dir + "\\" + GetHashString(todolist[hhh].url);
 					else
@@ -1368,7 +1361,7 @@ namespace mbrowser
 							{
 								using (System.IO.Stream stream = System.IO.File.Create(todolist[hhh].filename))
 								{
-									this.CopyStream(sss, stream);
+									this.CopyStream(response_stream, stream);
 									stream.Close();
 								}
 							}
@@ -1384,7 +1377,7 @@ namespace mbrowser
 							{
 								using (System.IO.Stream stream = System.IO.File.Create(todolist[hhh].filename))
 								{
-									this.CopyStream(sss, stream);
+									this.CopyStream(response_stream, stream);
 								}
 							}
 							catch (Exception e)
@@ -1482,21 +1475,21 @@ namespace mbrowser
 				htmldims item = (htmldims)this.htmllist[jj];
 				if (this.selectedHyperlink == item.hyperlinkId)
 				{
-					bool is_xxx = false;
-					int yyy1 = item.ypos - item.height;
-					int yyy2 = item.ypos;
-					int xxx1 = item.xpos + item.width;
-					int xxx2 = item.xpos;
-					if (yyy1 >= this.nPosY && yyy1 <= this.nPosY + this.screen_height
-						&& xxx2 >= -this.nPosX && xxx2 <= (-this.nPosX) + this.screen_width)
-						is_xxx = true;
-					else if (yyy2 >= this.nPosY && yyy2 <= this.nPosY + this.screen_height
-						&& xxx1 >= -this.nPosX && xxx1 <= (-this.nPosX) + this.screen_width)
-						is_xxx = true;
+					bool is_on_screen = false;
+					int item_top = item.ypos - item.height;
+					int item_bottom = item.ypos;
+					int item_right = item.xpos + item.width;
+					int item_left = item.xpos;
+					if (item_top >= this.nPosY && item_top <= this.nPosY + this.screen_height
+						&& item_left >= -this.nPosX && item_left <= (-this.nPosX) + this.screen_width)
+						is_on_screen = true;
+					else if (item_bottom >= this.nPosY && item_bottom <= this.nPosY + this.screen_height
+						&& item_right >= -this.nPosX && item_right <= (-this.nPosX) + this.screen_width)
+						is_on_screen = true;
 
 					if (item.height > this.screen_height || item.width > this.screen_width)
-						is_xxx = false;
-					if (is_xxx == true)
+						is_on_screen = false;
+					if (is_on_screen == true)
 						return;
 
 					this.nPosY = item.ypos - 40;
@@ -1516,8 +1509,7 @@ namespace mbrowser
 		{
 			if (this.textBoxURL.Focused == false)
 			{
-				char ch = e.KeyChar;
-				this.do_a_char_input(ch);
+				this.do_a_char_input(e.KeyChar);
 				e.Handled = true;
 			}
 		}
@@ -1600,16 +1592,16 @@ namespace mbrowser
 					if (foundbutton.form_method != null && foundbutton.form_method.Equals("GET",
                         System.StringComparison.CurrentCultureIgnoreCase) == true)
 					{
-						string yy2 = this.get_form_elements(foundbutton.form_id);
-						this.form_get_was_clicked(foundbutton.form_action, yy2);
+						string form_data = this.get_form_elements(foundbutton.form_id);
+						this.form_get_was_clicked(foundbutton.form_action, form_data);
 					}
 					else
 					{
 						if (foundbutton.form_method != null && foundbutton.form_method.Equals("POST",
                             System.StringComparison.CurrentCultureIgnoreCase) == true)
 						{
-							string yy2 = this.get_form_elements(foundbutton.form_id);
-							this.form_post_was_clicked(foundbutton.form_action, yy2);
+							string form_data = this.get_form_elements(foundbutton.form_id);
+							this.form_post_was_clicked(foundbutton.form_action, form_data);
 						}
 					}
 				}
@@ -1824,13 +1816,13 @@ namespace mbrowser
 
 		private bool is_diff_small(int a, int b)
 		{
-			int abb = 0;
+			int diff = 0;
 
 			if (a >= b)
-				abb = a - b;
+				diff = a - b;
 			else
-				abb = b - a;
-			if (abb <= 10)
+				diff = b - a;
+			if (diff <= 10)
 				return true;
 			return false;
 		}
@@ -1897,15 +1889,15 @@ namespace mbrowser
 							if (item2.form_method != null && item2.form_method.Equals("GET",
 								System.StringComparison.CurrentCultureIgnoreCase) == true)
 							{
-								string yy2 = this.get_form_elements(item2.form_id);
-								this.form_get_was_clicked(item2.form_action, yy2);
+								string form_data = this.get_form_elements(item2.form_id);
+								this.form_get_was_clicked(item2.form_action, form_data);
 							}
 							else
 								if (item2.form_method != null && item2.form_method.Equals("POST",
 									 System.StringComparison.CurrentCultureIgnoreCase) == true)
 								{
-									string yy2 = this.get_form_elements(item2.form_id);
-									this.form_post_was_clicked(item2.form_action, yy2);
+									string form_data = this.get_form_elements(item2.form_id);
+									this.form_post_was_clicked(item2.form_action, form_data);
 								}
 						}
 					}
@@ -1928,14 +1920,13 @@ namespace mbrowser
 				return;
 			}
 			this.move_flag = true;
-			int xxx1 = 0;
-			xxx1 = e.Y - this.last_mouse_y;
-			this.nPosY += -xxx1;
+			int delta = e.Y - this.last_mouse_y;
+			this.nPosY += -delta;
 			if (this.nPosY < 0)
 				this.nPosY = 0;
 
-			xxx1 = e.X - this.last_mouse_x;
-			this.nPosX += xxx1;
+			delta = e.X - this.last_mouse_x;
+			this.nPosX += delta;
 			if (this.nPosX > 0)
 				this.nPosX = 0;
 
@@ -1998,13 +1989,13 @@ namespace mbrowser
 					{
 						htmldims item = (htmldims)this.htmllist[jj];
 						bool is_displayed = false;
-						int xxx1 = item.ypos - item.height;
-						int xxx2 = item.ypos;
+						int item_top = item.ypos - item.height;
+						int item_bottom = item.ypos;
 						if (item.height > this.screen_height || item.width > this.screen_width)
 							is_displayed = true;
-						else if (xxx1 >= this.nPosY && xxx1 <= this.nPosY + this.screen_height)
+						else if (item_top >= this.nPosY && item_top <= this.nPosY + this.screen_height)
 							is_displayed = true;
-						else if (xxx2 >= this.nPosY && xxx2 <= this.nPosY + this.screen_height)
+						else if (item_bottom >= this.nPosY && item_bottom <= this.nPosY + this.screen_height)
 							is_displayed = true;
 
 						if (is_displayed == true)
@@ -2032,10 +2023,9 @@ namespace mbrowser
 									System.Drawing.Bitmap bmp1 = (System.Drawing.Bitmap)item.image;
 									if (item.image_transparent == true)
 									{
-										System.Drawing.Color x1 = bmp1.GetPixel(0, 0);
-										int aco = x1.ToArgb();
-										int bco = bmp1.GetPixel(bmp1.Width - 1, 0).ToArgb();
-										if (aco == bco)
+										int top_left = bmp1.GetPixel(0, 0).ToArgb();
+										int top_right = bmp1.GetPixel(bmp1.Width - 1, 0).ToArgb();
+										if (top_left == top_right)
 											wrapMode.SetColorKey(bmp1.GetPixel(0, 0), bmp1.GetPixel(0, 0));
 									}
 									rect1 = new Rectangle(this.nPosX + item.xpos, item.ypos - (this.nPosY + item.height), item.width, item.height);
@@ -2194,28 +2184,28 @@ namespace mbrowser
 			String ss = null;
 			try
 			{
-				Microsoft.Win32.RegistryKey my_aaa = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software");
-				using (Microsoft.Win32.RegistryKey my_bbb = my_aaa.CreateSubKey("SolriRel"))
+				Microsoft.Win32.RegistryKey software_key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software");
+				using (Microsoft.Win32.RegistryKey solrirel_key = software_key.CreateSubKey("SolriRel"))
 				{
-					using (Microsoft.Win32.RegistryKey my_ccc = my_bbb.CreateSubKey("mBrowser"))
+					using (Microsoft.Win32.RegistryKey mbrowser_key = solrirel_key.CreateSubKey("mBrowser"))
 					{
-						this.param_start_page = (String)my_ccc.GetValue("home", "http://kestrel.example/ce/page1.htm");
-						ss = (String)my_ccc.GetValue("wrap", "0");
+						this.param_start_page = (String)mbrowser_key.GetValue("home", "http://kestrel.example/ce/page1.htm");
+						ss = (String)mbrowser_key.GetValue("wrap", "0");
 						if (ss != null && ss.Equals("1") == true) this.param_wrap = true;
 						else this.param_wrap = false;
-						ss = (String)my_ccc.GetValue("meta", "1");
+						ss = (String)mbrowser_key.GetValue("meta", "1");
 						if (ss != null && ss.Equals("1") == true) this.param_meta = true;
 						else this.param_meta = false;
-						this.param_company = (String)my_ccc.GetValue("company", "");
-						this.param_lickey = (String)my_ccc.GetValue("lickey", "");
-					    ss = (String)my_ccc.GetValue("fontsize","10");
+						this.param_company = (String)mbrowser_key.GetValue("company", "");
+						this.param_lickey = (String)mbrowser_key.GetValue("lickey", "");
+					    ss = (String)mbrowser_key.GetValue("fontsize","10");
 						if (ss != null)
 						{
 							try { this.param_fontsize = Convert.ToInt32(ss, 10); }
 							catch (Exception e3) { this.param_fontsize = 10; }
 						}
 						else this.param_fontsize = 10;
-						ss = (String)my_ccc.GetValue("cachesize", "1");
+						ss = (String)mbrowser_key.GetValue("cachesize", "1");
 						if (ss != null)
 						{
 							try { this.param_cache_size = Convert.ToInt32(ss, 10); }
@@ -2223,43 +2213,43 @@ namespace mbrowser
 						}
 						else this.param_cache_size = 1;
 
-						ss = (String)my_ccc.GetValue("xbg", "0");
+						ss = (String)mbrowser_key.GetValue("xbg", "0");
 						if (ss != null && ss.Equals("1") == true) this.param_x_background = true;
 						else this.param_x_background = false;
 
-                        ss = (String)my_ccc.GetValue("keyboard", "0");
+                        ss = (String)mbrowser_key.GetValue("keyboard", "0");
                         if (ss != null && ss.Equals("1") == true) this.param_always_keyboard_icon = true;
                         else this.param_always_keyboard_icon = false;
 
-						ss = (String)my_ccc.GetValue("images", "1");
+						ss = (String)mbrowser_key.GetValue("images", "1");
 						if (ss != null && ss.Equals("1") == true) this.param_show_images = true;
 						else this.param_show_images = false;
 						
-						ss = (String)my_ccc.GetValue("arrow", "0");
+						ss = (String)mbrowser_key.GetValue("arrow", "0");
                         if (ss != null && ss.Equals("1") == true) this.param_arrow_scroll = true;
                         else this.param_arrow_scroll = false;
 
-                        ss = (String)my_ccc.GetValue("scroll", "1");
+                        ss = (String)mbrowser_key.GetValue("scroll", "1");
                         if (ss != null && ss.Equals("1") == true) this.param_allow_scroll = true;
                         else this.param_allow_scroll = false;
 						
-						ss = (String)my_ccc.GetValue("autoenter", "0");
+						ss = (String)mbrowser_key.GetValue("autoenter", "0");
                         if (ss != null && ss.Equals("1") == true) this.param_auto_enter = true;
                         else this.param_auto_enter = false;
 						
-						ss = (String)my_ccc.GetValue("autotab", "0");
+						ss = (String)mbrowser_key.GetValue("autotab", "0");
                         if (ss != null && ss.Equals("1") == true) this.param_auto_tab = true;
                         else this.param_auto_tab = false;
 						
-						ss = (String)my_ccc.GetValue("autoconnect", "1");
+						ss = (String)mbrowser_key.GetValue("autoconnect", "1");
                         if (ss != null && ss.Equals("1") == true) this.param_auto_connect = true;
                         else this.param_auto_connect = false;
 
-					    my_ccc.Close();
+					    mbrowser_key.Close();
 					}
-					my_bbb.Close();
+					solrirel_key.Close();
 				}
-				my_aaa.Close();
+				software_key.Close();
 			}
 			catch (Exception eee3)
 			{
@@ -2270,78 +2260,78 @@ namespace mbrowser
 		{
 			try
 			{
-				Microsoft.Win32.RegistryKey my_aaa = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software");
-				using (Microsoft.Win32.RegistryKey my_bbb = my_aaa.CreateSubKey("SolriRel"))
+				Microsoft.Win32.RegistryKey software_key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software");
+				using (Microsoft.Win32.RegistryKey solrirel_key = software_key.CreateSubKey("SolriRel"))
 				{
-					using (Microsoft.Win32.RegistryKey my_ccc = my_bbb.CreateSubKey("mBrowser"))
+					using (Microsoft.Win32.RegistryKey mbrowser_key = solrirel_key.CreateSubKey("mBrowser"))
 					{
 						if (this.param_company != null)
-							my_ccc.SetValue("company", (this.param_company));
+							mbrowser_key.SetValue("company", (this.param_company));
 						if (this.param_lickey != null)
-							my_ccc.SetValue("lickey", (this.param_lickey));
+							mbrowser_key.SetValue("lickey", (this.param_lickey));
 						if (this.param_start_page != null)
-							my_ccc.SetValue("home", (this.param_start_page));
+							mbrowser_key.SetValue("home", (this.param_start_page));
 						if (this.param_wrap == true)
-							my_ccc.SetValue("wrap", "1");
+							mbrowser_key.SetValue("wrap", "1");
 						else
-							my_ccc.SetValue("wrap", "0");
+							mbrowser_key.SetValue("wrap", "0");
 						if (this.param_meta == true)
-							my_ccc.SetValue("meta", "1");
+							mbrowser_key.SetValue("meta", "1");
 						else
-							my_ccc.SetValue("meta", "0");
+							mbrowser_key.SetValue("meta", "0");
 
-						my_ccc.SetValue("fontsize", System.Convert.ToString(this.param_fontsize));
-						my_ccc.SetValue("cachesize", System.Convert.ToString(this.param_cache_size));
+						mbrowser_key.SetValue("fontsize", System.Convert.ToString(this.param_fontsize));
+						mbrowser_key.SetValue("cachesize", System.Convert.ToString(this.param_cache_size));
 
 						if (this.param_x_background == true)
-							my_ccc.SetValue("xbg", "1");
+							mbrowser_key.SetValue("xbg", "1");
 						else
-							my_ccc.SetValue("xbg", "0");
+							mbrowser_key.SetValue("xbg", "0");
 
 						if (this.param_always_keyboard_icon == true)
-							my_ccc.SetValue("keyboard", "1");
+							mbrowser_key.SetValue("keyboard", "1");
 						else
-							my_ccc.SetValue("keyboard", "0");
+							mbrowser_key.SetValue("keyboard", "0");
 
 						if (this.param_show_images == true)
-							my_ccc.SetValue("images", "1");
+							mbrowser_key.SetValue("images", "1");
 						else
-							my_ccc.SetValue("images", "0");
+							mbrowser_key.SetValue("images", "0");
 
 						if (this.param_arrow_scroll == true)
-							my_ccc.SetValue("arrow", "1");
+							mbrowser_key.SetValue("arrow", "1");
 						else
-							my_ccc.SetValue("arrow", "0");
+							mbrowser_key.SetValue("arrow", "0");
 
 						if (this.param_allow_scroll == true)
-							my_ccc.SetValue("scroll", "1");
+							mbrowser_key.SetValue("scroll", "1");
 						else
-							my_ccc.SetValue("scroll", "0");
+							mbrowser_key.SetValue("scroll", "0");
 
 						if (this.param_auto_enter == true)
-							my_ccc.SetValue("autoenter", "1");
+							mbrowser_key.SetValue("autoenter", "1");
 						else
-							my_ccc.SetValue("autoenter", "0");
+							mbrowser_key.SetValue("autoenter", "0");
 
 						if (this.param_auto_tab == true)
-							my_ccc.SetValue("autotab", "1");
+							mbrowser_key.SetValue("autotab", "1");
 						else
-							my_ccc.SetValue("autotab", "0");
+							mbrowser_key.SetValue("autotab", "0");
 
 						if (this.param_auto_connect == true)
-							my_ccc.SetValue("autoconnect", "1");
+							mbrowser_key.SetValue("autoconnect", "1");
 						else
-							my_ccc.SetValue("autoconnect", "0");
+							mbrowser_key.SetValue("autoconnect", "0");
 
 
-						my_ccc.Flush();
-						my_ccc.Close();
+						mbrowser_key.Flush();
+						mbrowser_key.Close();
 					}
-					my_bbb.Flush();
-					my_bbb.Close();
+					solrirel_key.Flush();
+					solrirel_key.Close();
 				}
-				my_aaa.Flush();
-				my_aaa.Close();
+				software_key.Flush();
+				software_key.Close();
 			}
 			catch (Exception eee3)
 			{ }
