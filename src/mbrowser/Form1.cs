@@ -885,7 +885,7 @@ namespace mbrowser
 			}
 		}
 
-		public System.Drawing.Image get_ímage_file_from_web(String nam)
+		public System.Drawing.Image get_image_file_from_web(String nam)
 		{
 			if (nam == null)
 				return null;

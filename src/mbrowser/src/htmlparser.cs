@@ -810,7 +810,7 @@ namespace mbrowser
 					xpos += currentItem.width;
 					currentItem = new htmldims(xpos, ypos, 0, fontheight, currentFont, currentLine);
 					currentItem.color = currentColor;
-					currentItem.image = mother.get_ímage_file_from_web(image_file);
+					currentItem.image = mother.get_image_file_from_web(image_file);
 					if (param_transparent_images == true
 							&& image_file != null && image_file.EndsWith("png",StringComparison.CurrentCultureIgnoreCase))
 					{
