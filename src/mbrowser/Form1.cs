@@ -2023,10 +2023,10 @@ namespace mbrowser
 									System.Drawing.Bitmap bmp1 = (System.Drawing.Bitmap)item.image;
 									if (item.image_transparent == true)
 									{
-										int top_left = bmp1.GetPixel(0, 0).ToArgb();
+										System.Drawing.Color top_left = bmp1.GetPixel(0, 0);
 										int top_right = bmp1.GetPixel(bmp1.Width - 1, 0).ToArgb();
-										if (top_left == top_right)
-											wrapMode.SetColorKey(bmp1.GetPixel(0, 0), bmp1.GetPixel(0, 0));
+										if (top_left.ToArgb() == top_right)
+											wrapMode.SetColorKey(top_left, top_left);
 									}
 									rect1 = new Rectangle(this.nPosX + item.xpos, item.ypos - (this.nPosY + item.height), item.width, item.height);
 									offScreenDC.DrawImage(item.image, rect1, 0, 0,
