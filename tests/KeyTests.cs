@@ -28,5 +28,23 @@ namespace mbrowser.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void down_brings_the_only_link_below_the_screen_into_view_and_return_follows_it()
+		{
+			using (PageServer server = new PageServer())
+			{
+				server.pages["/long.html"] = "<html><body>" + string.Concat(System.Linq.Enumerable.Repeat("line<br>", 60)) + "<a href=\"/below.html\">Bottom link</a></body></html>";
+				server.pages["/below.html"] = "<html><body>Below page</body></html>";
+				using (Browser b = new Browser("home", server.url + "/long.html"))
+				{
+					Assert.True(b.wait(() => b.shows("Bottom link")));
+					b.xdotool("mousemove 240 300 key Down");
+					Assert.True(b.wait(() => (int)b.field("nPosY") > 0));
+					b.xdotool("key Return");
+					Assert.True(b.wait(() => b.shows("Below page")));
+				}
+			}
+		}
 	}
 }

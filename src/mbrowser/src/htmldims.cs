@@ -28,7 +28,7 @@ namespace mbrowser
 
 		public bool isLink = false;
 		public String link = null;
-		public int hyperlinkId = 0;
+		public int hyperlinkId = -1;
 
 		public bool is_input = false;
 		public bool is_checked = false;
