@@ -1393,9 +1393,10 @@ namespace mbrowser
 					else
 						this.end_job(hhh, request, STATE_DONE);
 				}
+				else
+					this.end_job(hhh, request, STATE_FAILED); // an answer other than OK
 
 				response.Close();
-				this.end_job(hhh, request, STATE_FAILED); // an answer other than OK
 			}
 			catch (System.Net.WebException e)
 			{
