@@ -13,6 +13,8 @@ namespace mbrowser.Tests
 				server.pages["/keys.html"] = "<html><body><a href=\"/linked.html\">Top link</a><br><form action=\"/find\" method=\"GET\">Item <input type=\"text\" name=\"item\" size=\"8\"> <input type=\"checkbox\" name=\"c\" value=\"on\"><input type=\"submit\" value=\"Find\"></form></body></html>";
 				server.pages["/find"] = "<html><body>Found <a href=\"/linked.html\">Next link</a></body></html>";
 				server.pages["/linked.html"] = "<html><body>Linked page</body></html>";
+				server.pages["/long.html"] = "<html><body>" + string.Concat(System.Linq.Enumerable.Repeat("line<br>", 60)) + "<a href=\"/below.html\">Bottom link</a></body></html>";
+				server.pages["/below.html"] = "<html><body>Below page</body></html>";
 				using (Browser b = new Browser("home", server.url + "/keys.html"))
 				{
 					Assert.True(b.wait(() => b.shows("Top link")));
@@ -25,19 +27,9 @@ namespace mbrowser.Tests
 
 					b.xdotool("key Return");
 					Assert.True(b.wait(() => b.shows("Linked page")));
-				}
-			}
-		}
 
-		[Fact]
-		public void down_brings_the_only_link_below_the_screen_into_view_and_return_follows_it()
-		{
-			using (PageServer server = new PageServer())
-			{
-				server.pages["/long.html"] = "<html><body>" + string.Concat(System.Linq.Enumerable.Repeat("line<br>", 60)) + "<a href=\"/below.html\">Bottom link</a></body></html>";
-				server.pages["/below.html"] = "<html><body>Below page</body></html>";
-				using (Browser b = new Browser("home", server.url + "/long.html"))
-				{
+					// the only link lies below the first screen: Down brings it into view, and Return follows it
+					b.go(server.url + "/long.html");
 					Assert.True(b.wait(() => b.shows("Bottom link")));
 					b.xdotool("mousemove 240 300 key Down");
 					Assert.True(b.wait(() => (int)b.field("nPosY") > 0));
